@@ -1,0 +1,232 @@
+using System.Collections.Generic;
+using JetBrains.Annotations;
+using Microsoft.ClearScript;
+using Multi.Scripting.Dto;
+
+namespace Multi.Scripting.Services {
+    /// <summary>
+    /// Provides methods to access stored data pertaining to all <see cref="IMultiScriptEngine"/>s, <see cref="IMultiNamespace"/>s and <see cref="V8ScriptEngine"/> setup scripts. Data is stored in-memory.
+    /// </summary>
+    [PublicAPI]
+    public class InMemoryMultiDataProvider : IMultiDataProvider {
+        /// <summary>
+        /// The engines keyed by their respective engine name and then by namespace name in hierarchic order.
+        /// </summary>
+        private readonly Dictionary<string, Dictionary<string, Namespace>>
+            engines = new();
+
+        /// <inheritdoc cref="IMultiDataProvider.GetNamespaces"/>
+        public IReadOnlyCollection<string> GetNamespaces(string engineName) {
+            // Most methods create an empty namespace map for an unknown engine, so a later lookup
+            // of the namespace then fails with KeyNotFoundException rather than returning nothing.
+            // Getters therefore have the side effect of registering the engine name.
+            if (!engines.ContainsKey(engineName)) {
+                engines.Add(engineName, new Dictionary<string, Namespace>());
+            }
+            // The live key collection is returned, so later additions, renames or removals show up
+            // in it, and enumerating it while changing the namespaces throws.
+            return engines[engineName].Keys;
+        }
+
+        /// <inheritdoc cref="IMultiDataProvider.AddNamespace"/>
+        public void AddNamespace(string engineName, string namespaceName) {
+            if (!engines.ContainsKey(engineName)) {
+                engines.Add(engineName, new Dictionary<string, Namespace>());
+            }
+            // Dictionary.Add throws ArgumentException if the namespace name already exists for
+            // this engine.
+            engines[engineName].Add(namespaceName, new Namespace(namespaceName));
+        }
+
+        /// <inheritdoc cref="IMultiDataProvider.RenameNamespace"/>
+        public void RenameNamespace(
+            string engineName,
+            string namespaceName,
+            string newNamespacename
+        ) {
+            if (!engines.ContainsKey(engineName)) {
+                engines.Add(engineName, new Dictionary<string, Namespace>());
+            }
+            // A missing source name throws KeyNotFoundException before anything changes. If the
+            // new name is already taken, the source has been removed by then and Add throws, so
+            // the namespace is lost. The stored Namespace keeps the name it was created with.
+            var namespaceToRename = engines[engineName][namespaceName];
+            engines[engineName].Remove(namespaceName);
+            engines[engineName].Add(newNamespacename, namespaceToRename);
+        }
+
+        /// <inheritdoc cref="IMultiDataProvider.DeleteNamespace"/>
+        public void DeleteNamespace(string engineName, string namespaceName) {
+            // DeleteNamespace, DeleteFunctions and DeleteV8ScriptEngineSetup return silently for
+            // an unknown engine instead of creating it. DeleteNamespace also ignores an unknown
+            // namespace, but the other two index it and throw.
+            if (!engines.TryGetValue(engineName, out var namespaces)) {
+                return;
+            }
+            namespaces.Remove(namespaceName);
+        }
+
+        /// <inheritdoc cref="IMultiDataProvider.GetAllValues"/>
+        public IReadOnlyDictionary<string, Value> GetAllValues(
+            string engineName,
+            string namespaceName
+        ) {
+            if (!engines.ContainsKey(engineName)) {
+                engines.Add(engineName, new Dictionary<string, Namespace>());
+            }
+
+            var allValues = engines[engineName][namespaceName].GetAllValues();
+            return allValues;
+        }
+
+        /// <inheritdoc cref="IMultiDataProvider.GetValues"/>
+        public IReadOnlyCollection<Value> GetValues(
+            string engineName,
+            string namespaceName,
+            IEnumerable<string> valueNames
+        ) {
+            if (!engines.ContainsKey(engineName)) {
+                engines.Add(engineName, new Dictionary<string, Namespace>());
+            }
+
+            var values = engines[engineName][namespaceName].GetValues(valueNames);
+            return values;
+        }
+
+        /// <inheritdoc cref="IMultiDataProvider.SetValues"/>
+        public void SetValues(
+            string engineName,
+            string namespaceName,
+            IEnumerable<KeyValuePair<string, Value>> values
+        ) {
+            if (!engines.ContainsKey(engineName)) {
+                engines.Add(engineName, new Dictionary<string, Namespace>());
+            }
+
+            var targetNamespace = engines[engineName][namespaceName];
+            targetNamespace.SetValues(values);
+        }
+
+        /// <inheritdoc cref="IMultiDataProvider.DeleteValues"/>
+        public void DeleteValues(
+            string engineName,
+            string namespaceName,
+            IEnumerable<string> valueNames
+        ) {
+            if (!engines.ContainsKey(engineName)) {
+                engines.Add(engineName, new Dictionary<string, Namespace>());
+            }
+
+            var targetNamespace = engines[engineName][namespaceName];
+            targetNamespace.DeleteValues(valueNames);
+        }
+
+        /// <inheritdoc cref="IMultiDataProvider.GetAllFunctions"/>
+        public IReadOnlyDictionary<string, Function> GetAllFunctions(
+            string engineName,
+            string namespaceName
+        ) {
+            if (!engines.ContainsKey(engineName)) {
+                engines.Add(engineName, new Dictionary<string, Namespace>());
+            }
+
+            var allFunctions = engines[engineName][namespaceName].GetAllFunctions();
+            return allFunctions;
+        }
+
+        /// <inheritdoc cref="IMultiDataProvider.SetFunctions"/>
+        public void SetFunctions(
+            string engineName,
+            string namespaceName,
+            IEnumerable<KeyValuePair<string, Function>> functions
+        ) {
+            if (!engines.ContainsKey(engineName)) {
+                engines.Add(engineName, new Dictionary<string, Namespace>());
+            }
+
+            var targetNamespace = engines[engineName][namespaceName];
+            targetNamespace.SetFunctions(functions);
+        }
+
+        /// <inheritdoc cref="IMultiDataProvider.DeleteFunctions"/>
+        public void DeleteFunctions(
+            string engineName,
+            string namespaceName,
+            IEnumerable<string> functionNames
+        ) {
+            if (!engines.TryGetValue(engineName, out var namespaces)) {
+                return;
+            }
+
+            var targetNamespace = namespaces[namespaceName];
+            targetNamespace.DeleteFunctions(functionNames);
+        }
+
+        /// <inheritdoc cref="IMultiDataProvider.GetV8ScriptEngineSetup"/>
+        public V8ScriptEngineSetupScript? GetV8ScriptEngineSetup(
+            string engineName,
+            string namespaceName
+        ) {
+            if (!engines.ContainsKey(engineName)) {
+                engines.Add(engineName, new Dictionary<string, Namespace>());
+            }
+
+            var setup = engines[engineName][namespaceName]
+                .GetV8ScriptEngineSetup();
+            return setup;
+        }
+
+        /// <inheritdoc cref="IMultiDataProvider.SetV8ScriptEngineSetup"/>
+        public void SetV8ScriptEngineSetup(
+            string engineName,
+            string namespaceName,
+            V8ScriptEngineSetupScript v8ScriptEngineSetup
+        ) {
+            if (!engines.ContainsKey(engineName)) {
+                engines.Add(engineName, new Dictionary<string, Namespace>());
+            }
+
+            engines[engineName][namespaceName]
+                .SetV8ScriptEngineSetup(v8ScriptEngineSetup);
+        }
+
+        /// <inheritdoc cref="IMultiDataProvider.DeleteV8ScriptEngineSetup"/>
+        public void DeleteV8ScriptEngineSetup(string engineName, string namespaceName) {
+            if (!engines.TryGetValue(engineName, out var namespaces)) {
+                return;
+            }
+            var targetNamespace = namespaces[namespaceName];
+            targetNamespace.DeleteV8ScriptEngineSetup();
+        }
+
+        /// <inheritdoc cref="IMultiDataProvider.AddImportedNamespace"/>
+        public void AddImportedNamespace(
+            string engineName,
+            string namespaceName,
+            string namespaceToImportName
+        ) {
+            if (!engines.ContainsKey(engineName)) {
+                engines.Add(engineName, new Dictionary<string, Namespace>());
+            }
+
+            // Only the name to import is recorded; whether that namespace exists is not checked
+            // here.
+            engines[engineName][namespaceName]
+                .AddImportedNamespace(namespaceToImportName);
+        }
+
+        /// <inheritdoc cref="IMultiDataProvider.GetAllImportedNamespaces"/>
+        public IReadOnlyCollection<string> GetAllImportedNamespaces(
+            string engineName,
+            string namespaceName
+        ) {
+            if (!engines.ContainsKey(engineName)) {
+                engines.Add(engineName, new Dictionary<string, Namespace>());
+            }
+
+            var allImportedNamespaces = engines[engineName][namespaceName]
+                .GetAllImportedNamespaces();
+            return allImportedNamespaces;
+        }
+    }
+}

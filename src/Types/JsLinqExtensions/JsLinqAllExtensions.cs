@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using System.Linq;
+using ExtensionMethods = Multi.Scripting.Services.TruthyExtensions;
+
+namespace Multi.Scripting.Types.JsLinqExtensions
+{
+    public static class JsLinqAllExtensions
+    {
+        public static bool All<TSource>(this IEnumerable<TSource> source, dynamic predicate)
+        {
+            // Script results are reduced by IsTruthy rather than cast to bool; an empty source
+            // yields true without calling predicate.
+            return source.All((TSource item) => ExtensionMethods.IsTruthy(predicate(item)));
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using System.Linq;
+using ExtensionMethods = Multi.Scripting.Services.TruthyExtensions;
+
+namespace Multi.Scripting.Types.JsLinqExtensions
+{
+    public static class JsLinqAnyExtensions
+    {
+        public static bool Any<TSource>(this IEnumerable<TSource> source, dynamic predicate)
+        {
+            // Stops at the first truthy result; an empty source yields false without calling
+            // predicate.
+            return source.Any((TSource item) => ExtensionMethods.IsTruthy(predicate(item)));
+        }
+    }
+}

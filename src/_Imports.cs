@@ -1,0 +1,3 @@
+#region no-using
+global using System.Runtime.CompilerServices;
+#endregion
