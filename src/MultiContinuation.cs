@@ -117,7 +117,7 @@ public class MultiContinuation : IDisposable
     /// <returns>
     /// The invoked function result.
     /// </returns>
-    [return: NotNull]
+    [NotNull]
     public TResult GetResult<TResult>(int index) => (TResult)GetResult(index);
 
     /// <summary>
@@ -166,7 +166,7 @@ public class MultiContinuation : IDisposable
     /// <returns>
     /// The referred value.
     /// </returns>
-    [return: NotNull]
+    [NotNull]
     public TResult GetValue<TResult>(int index) => (TResult)GetValue(index);
 
     /// <summary>
@@ -184,7 +184,7 @@ public class MultiContinuation : IDisposable
     /// <returns>
     /// The referred value.
     /// </returns>
-    [return: NotNull]
+    [NotNull]
     public TResult GetValue<TResult>(string name, params object[] args) => (TResult)GetValue(name, args);
 
     /// <summary>

@@ -59,7 +59,7 @@ internal class MultiNamespace : IMultiNamespace
 
     public bool ContainsValue(string name) => GetValueObjects().ContainsKey(name);
 
-    [return: JetBrains.Annotations.NotNull]
+    [JetBrains.Annotations.NotNull]
     public object GetValue(string name)
     {
         verifyEngineNotNull();
@@ -67,10 +67,10 @@ internal class MultiNamespace : IMultiNamespace
         return Engine.GetValues(Name, [name]).Single().Content!;
     }
 
-    [return: JetBrains.Annotations.NotNull]
+    [JetBrains.Annotations.NotNull]
     public TResult GetValue<TResult>(string name) => (TResult)((IMultiNamespace)this).GetValue(name);
 
-    [return: JetBrains.Annotations.NotNull]
+    [JetBrains.Annotations.NotNull]
     public IReadOnlyDictionary<string, object> GetValues() => GetValueObjects().ToDictionary(value => value.Key, value => value.Value.Content!);
 
     public IReadOnlyDictionary<string, Value> GetValueObjects()
@@ -155,7 +155,7 @@ internal class MultiNamespace : IMultiNamespace
     public Task<TResult> InvokeFunctionAsync<TResult>(string name, params object[] arguments) =>
         Task.Run(() => ((IMultiNamespace)this).InvokeFunction<TResult>(name, arguments));
 
-    [return: JetBrains.Annotations.NotNull]
+    [JetBrains.Annotations.NotNull]
     public MultiContinuation InvokeFunctionWithContinuation(string name, params object[] arguments)
     {
         verifyEngineNotNull();

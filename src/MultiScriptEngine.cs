@@ -282,7 +282,7 @@ public class MultiScriptEngine : IMultiScriptEngine
     public Task PopulateAsync() =>
         Task.Run(Populate);
 
-    [return: JetBrains.Annotations.NotNull]
+    [JetBrains.Annotations.NotNull]
     public IMultiNamespace CreateNamespace(string name)
     {
         // Keeps checking and storing in one place so the throwing and Try variants behave the
@@ -322,13 +322,13 @@ public class MultiScriptEngine : IMultiScriptEngine
 
     bool IMultiScriptEngine.TryDeleteNamespace(string name) => TryDeleteNamespace(name);
 
-    [return: JetBrains.Annotations.NotNull]
+    [JetBrains.Annotations.NotNull]
     public IReadOnlyCollection<IMultiNamespace> GetNamespaces() => namespaces.Values;
 
     /// <summary>
     /// Throws KeyNotFoundException for an unknown name; use TryGetNamespace to test first.
     /// </summary>
-    [return: JetBrains.Annotations.NotNull]
+    [JetBrains.Annotations.NotNull]
     public IMultiNamespace GetNamespace(string name) => namespaces[name];
 
     public bool TryGetNamespace(string name, [NotNullWhen(true)] out IMultiNamespace? multiNamespace)

@@ -3,8 +3,8 @@ using Microsoft.ClearScript.V8;
 
 namespace Multi.Scripting.Services
 {
-    /// <inheritdoc cref="IEngineConfiguration" />
-    public class EngineConfiguration : IEngineConfiguration
+    /// <inheritdoc cref="IV8ScriptEngineConfiguration" />
+    public class EngineConfiguration : IV8ScriptEngineConfiguration
     {
         /// <summary>
         /// Null means no setup step; CreateEngine runs it after the engine is built, so it can rely

@@ -5,8 +5,8 @@ using Microsoft.ClearScript.V8;
 using Multi.Scripting.Types.JsLinqExtensions;
 namespace Multi.Scripting.Services
 {
-    /// <inheritdoc cref="ITypeRegistry" />
-    public class TypeRegistry : ITypeRegistry
+    /// <inheritdoc cref="IMultiTypeRegistry" />
+    public class TypeRegistry : IMultiTypeRegistry
     {
         /// <summary>
         /// A list keeps registration order, which is the order types are handed to each engine;
@@ -141,16 +141,16 @@ namespace Multi.Scripting.Services
 
         /// <summary>
         /// The explicit interface members forward to the public ones so callers holding the class
-        /// get TypeRegistry back for chaining, and callers holding the interface get ITypeRegistry.
+        /// get TypeRegistry back for chaining, and callers holding the interface get IMultiTypeRegistry.
         /// </summary>
-        ITypeRegistry ITypeRegistry.AddLinq() => AddLinq();
+        IMultiTypeRegistry IMultiTypeRegistry.AddLinq() => AddLinq();
 
-        ITypeRegistry ITypeRegistry.AddType<T>() => AddType<T>();
+        IMultiTypeRegistry IMultiTypeRegistry.AddType<T>() => AddType<T>();
 
-        ITypeRegistry ITypeRegistry.AddType(Type type) => AddType(type);
+        IMultiTypeRegistry IMultiTypeRegistry.AddType(Type type) => AddType(type);
 
-        ITypeRegistry ITypeRegistry.RemoveType<T>() => RemoveType<T>();
+        IMultiTypeRegistry IMultiTypeRegistry.RemoveType<T>() => RemoveType<T>();
 
-        ITypeRegistry ITypeRegistry.RemoveType(Type type) => RemoveType(type);
+        IMultiTypeRegistry IMultiTypeRegistry.RemoveType(Type type) => RemoveType(type);
     }
 }

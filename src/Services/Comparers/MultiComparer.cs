@@ -16,7 +16,7 @@ namespace Multi.Scripting.Services.Comparers {
         /// <typeparam name="TInner">The wrapped compare target type.</typeparam>
         /// <returns>A subtype of <see cref="MultiComparer{TInner,Object}"/> or the instance if already wrapped.</returns>
         [return: NotNullIfNotNull("comparer")]
-        public static IComparer<object>? Wrap<TInner>(IComparer<TInner>? comparer) =>
+        public static IComparer<object>? Wrap<TInner>(this IComparer<TInner>? comparer) =>
             Wrap<TInner, object>(comparer);
 
         /// <summary>
@@ -27,7 +27,7 @@ namespace Multi.Scripting.Services.Comparers {
         /// <typeparam name="TOuter">The visible compare target type.</typeparam>
         /// <returns>A subtype of <see cref="MultiComparer{TInner,TOuter}"/> or the instance if already wrapped.</returns>
         [return: NotNullIfNotNull("comparer")]
-        public static IComparer<TOuter>? Wrap<TInner, TOuter>(IComparer<TInner>? comparer) =>
+        public static IComparer<TOuter>? Wrap<TInner, TOuter>(this IComparer<TInner>? comparer) =>
             comparer is IComparer<TOuter> mecComparer
                 ? mecComparer
                 : comparer is MultiComparer<TInner, TOuter> mec

@@ -17,7 +17,7 @@ namespace Multi.Scripting.Services.Comparers {
         /// <returns>A subtype of <see cref="MultiEqualityComparer{TInner,Object}"/> or the instance if already wrapped.</returns>
         [return: NotNullIfNotNull("comparer")]
         public static MultiEqualityComparer<TInner, object>? Wrap<TInner>(
-            IEqualityComparer<TInner>? comparer
+            this IEqualityComparer<TInner>? comparer
         ) => Wrap<TInner, object>(comparer);
 
         /// <summary>
@@ -29,7 +29,7 @@ namespace Multi.Scripting.Services.Comparers {
         /// <returns>A subtype of <see cref="MultiEqualityComparer{TInner,TOuter}"/> or the instance if already wrapped.</returns>
         [return: NotNullIfNotNull("comparer")]
         public static MultiEqualityComparer<TInner, TOuter>? Wrap<TInner, TOuter>(
-            IEqualityComparer<TInner>? comparer
+            this IEqualityComparer<TInner>? comparer
         ) =>
             comparer is MultiEqualityComparer<TInner, TOuter> mecComparer
                 ? mecComparer

@@ -14,7 +14,7 @@ public static partial class JsLinqExtensions
     /// </summary>
     public static IEnumerable<TSource> ExceptBy<TSource, TKey>(this IEnumerable<TSource> first, IEnumerable<TKey> second, dynamic keySelector,
         bool useStrictComparison) =>
-        first.ExceptBy(second, item => keySelector(item), new JsEqualityComparer<TKey>(useStrictComparison));
+        first.ExceptBy<TSource, TKey>(second, item => keySelector(item), new JsEqualityComparer<TKey>(useStrictComparison));
 
     /// <summary>
     /// The caller's comparer works on TCompare, so Wrap adapts it to the TKey keys that ExceptBy
@@ -22,7 +22,7 @@ public static partial class JsLinqExtensions
     /// </summary>
     public static IEnumerable<TSource> ExceptBy<TSource, TKey, TCompare>(this IEnumerable<TSource> first, IEnumerable<TKey> second, dynamic keySelector,
         IEqualityComparer<TCompare> comparer) =>
-        first.ExceptBy(second, item => keySelector(item), MultiEqualityComparer.Wrap<TCompare, TKey>(comparer));
+        first.ExceptBy<TSource, TKey>(second, item => keySelector(item), MultiEqualityComparer.Wrap<TCompare, TKey>(comparer));
 
     public static IEnumerable<TSource> Except<TSource>(this IEnumerable<TSource> first, IEnumerable<TSource> second, bool useStrictComparison) =>
         first.Except(second, new JsEqualityComparer<TSource>(useStrictComparison));
@@ -53,10 +53,10 @@ public static partial class JsLinqExtensions
         source.GroupBy(item => keySelector(item));
 
     public static IEnumerable<IGrouping<object, TSource>> GroupBy<TSource>(this IEnumerable<TSource> source, dynamic keySelector, bool useStrictComparison) => 
-        source.GroupBy(item => keySelector(item), new JsEqualityComparer<object>(useStrictComparison));
+        source.GroupBy<TSource, dynamic>(item => keySelector(item), new JsEqualityComparer<object>(useStrictComparison));
 
     public static IEnumerable<IGrouping<object, TSource>> GroupBy<TSource, TCompare>(this IEnumerable<TSource> source, dynamic keySelector, IEqualityComparer<TCompare> comparer) => 
-        source.GroupBy(item => keySelector(item), MultiEqualityComparer.Wrap(comparer));
+        source.GroupBy<TSource, dynamic>(item => keySelector(item), MultiEqualityComparer.Wrap(comparer));
 
     /// <summary>
     /// Elements come back typed as object, whatever TSource is, because elementSelector is dynamic.
@@ -66,5 +66,5 @@ public static partial class JsLinqExtensions
 
     public static IEnumerable<IGrouping<object, object>> GroupBy<TSource>(this IEnumerable<TSource> source, dynamic keySelector, dynamic elementSelector,
         bool useStrictComparison)
-        => source.GroupBy(item => keySelector(item), item => elementSelector(item), new JsEqualityComparer<object>(useStrictComparison));
+        => source.GroupBy<TSource, dynamic, dynamic>(item => keySelector(item), item => elementSelector(item), new JsEqualityComparer<object>(useStrictComparison));
 }

@@ -18,7 +18,7 @@ public static partial class JsLinqExtensions
 		dynamic elementSelector,
 		IEqualityComparer<TCompare> comparer
 	)
-		=> source.GroupBy(
+		=> source.GroupBy<TSource, dynamic, dynamic>(
 			item => keySelector(item),
 			item => elementSelector(item),
 			MultiEqualityComparer.Wrap(comparer)
@@ -51,7 +51,7 @@ public static partial class JsLinqExtensions
 		dynamic resultSelector,
 		bool useStrictComparison
 	)
-		=> outer.GroupJoin(
+		=> outer.GroupJoin<TOuter, TInner, dynamic, dynamic>(
 			inner,
 			item => outerKeySelector(item),
 			item => innerKeySelector(item),
@@ -67,7 +67,7 @@ public static partial class JsLinqExtensions
 		dynamic resultSelector,
 		IEqualityComparer<TCompare> comparer
 	)
-		=> outer.GroupJoin(
+		=> outer.GroupJoin<TOuter, TInner, dynamic, dynamic>(
 			inner,
 			item => outerKeySelector(item),
 			item => innerKeySelector(item),
@@ -86,7 +86,7 @@ public static partial class JsLinqExtensions
 		dynamic keySelector,
 		bool useStrictComparison
 	)
-		=> first.IntersectBy(
+		=> first.IntersectBy<TSource, TKey>(
 			second,
 			item => keySelector(item),
 			new JsEqualityComparer<TKey>(useStrictComparison)
@@ -101,7 +101,7 @@ public static partial class JsLinqExtensions
 		dynamic keySelector,
 		IEqualityComparer<TCompare> comparer
 	)
-		=> first.IntersectBy(
+		=> first.IntersectBy<TSource, TKey>(
 			second,
 			item => keySelector(item),
 			MultiEqualityComparer.Wrap<TCompare, TKey>(comparer)

@@ -17,7 +17,7 @@ namespace Multi.Scripting.Types.JsLinqExtensions
         
         public static TSource MinBy<TSource, TCompare>(this IEnumerable<TSource> source, dynamic keySelector, IComparer<TCompare> comparer)
         {
-            return source.MinBy(item => keySelector(item), MultiComparer.Wrap(comparer));
+            return source.MinBy<TSource, dynamic>(item => keySelector(item), MultiComparer.Wrap(comparer));
         }
 
         public static double? Min<TSource>(this IEnumerable<TSource> source, dynamic selector)
@@ -42,7 +42,7 @@ namespace Multi.Scripting.Types.JsLinqExtensions
         public static IOrderedEnumerable<TSource> OrderByDescending<TSource, TCompare>(this IEnumerable<TSource> source,
             dynamic keySelector, IComparer<TCompare> comparer)
         {
-            return source.OrderByDescending(item => keySelector(item), MultiComparer.Wrap(comparer));
+            return source.OrderByDescending<TSource, dynamic>(item => keySelector(item), MultiComparer.Wrap(comparer));
         }
 
         public static IOrderedEnumerable<TSource> OrderBy<TSource>(this IEnumerable<TSource> source, dynamic keySelector)
@@ -53,7 +53,7 @@ namespace Multi.Scripting.Types.JsLinqExtensions
         public static IOrderedEnumerable<TSource> OrderBy<TSource, TCompare>(this IEnumerable<TSource> source,
             dynamic keySelector, IComparer<TCompare> comparer)
         {
-            return source.OrderBy(item => keySelector(item), MultiComparer.Wrap(comparer));
+            return source.OrderBy<TSource, dynamic>(item => keySelector(item), MultiComparer.Wrap(comparer));
         }
 
         public static IEnumerable<object> Select<TSource>(this IEnumerable<TSource> source, dynamic selector)

@@ -17,13 +17,13 @@ public static partial class JsLinqExtensions {
     /// truthiness, so non-boolean results such as numbers or strings also count. More than one
     /// match throws, as with the standard overload.
     /// </summary>
-    public static TSource? SingleOrDefault<TSource>(this IEnumerable<TSource> source, dynamic? predicate, TSource? defaultValue) => source.SingleOrDefault(item => IsTruthy(predicate(item)), defaultValue);
+    public static TSource? SingleOrDefault<TSource>(this IEnumerable<TSource> source, dynamic? predicate, TSource? defaultValue) => source.SingleOrDefault(item => TruthyExtensions.IsTruthy(predicate(item)), defaultValue);
     
     /// <summary>
     /// The predicate receives both the item and its zero-based index, so scripts may use either
     /// argument.
     /// </summary>
-    public static IEnumerable<TSource> SkipWhile<TSource>(this IEnumerable<TSource> source, dynamic? predicate) => source.SkipWhile((item, index) => IsTruthy(predicate(item, index)).IsTruthy());
+    public static IEnumerable<TSource> SkipWhile<TSource>(this IEnumerable<TSource> source, dynamic? predicate) => source.SkipWhile((item, index) => TruthyExtensions.IsTruthy(predicate(item, index)).IsTruthy());
 
     /// <summary>
     /// Each selector result is cast to a nullable double, so a result of any other boxed type fails
@@ -31,7 +31,7 @@ public static partial class JsLinqExtensions {
     /// </summary>
     public static double? Sum<TSource>(this IEnumerable<TSource> source, dynamic? selector) => source.Select(item => selector(item)).Cast<double?>().Sum();
 
-    public static IEnumerable<TSource> TakeWhile<TSource>(this IEnumerable<TSource> source, dynamic? predicate) => source.TakeWhile((item, index) => IsTruthy(predicate(item, index)).IsTruthy());
+    public static IEnumerable<TSource> TakeWhile<TSource>(this IEnumerable<TSource> source, dynamic? predicate) => source.TakeWhile((item, index) => TruthyExtensions.IsTruthy(predicate(item, index)).IsTruthy());
     #endregion
 
     #region IOrderedEnumerable
@@ -40,10 +40,10 @@ public static partial class JsLinqExtensions {
     /// The comparer is wrapped by MultiComparer so that a comparer over the type it was written for
     /// can order dynamically typed keys.
     /// </summary>
-    public static IOrderedEnumerable<TSource> ThenByDescending<TSource, TCompare>(this IOrderedEnumerable<TSource> source, dynamic keySelector, IComparer<TCompare>? comparer) => source.ThenByDescending(item => keySelector(item), MultiComparer.Wrap(comparer));
+    public static IOrderedEnumerable<TSource> ThenByDescending<TSource, TCompare>(this IOrderedEnumerable<TSource> source, dynamic keySelector, IComparer<TCompare>? comparer) => source.ThenByDescending<TSource, dynamic>(item => keySelector(item), MultiComparer.Wrap(comparer));
 
     public static IOrderedEnumerable<TSource> ThenBy<TSource>(this IOrderedEnumerable<TSource> source, dynamic keySelector) => source.ThenBy(item => keySelector(item));
-    public static IOrderedEnumerable<TSource> ThenBy<TSource, TCompare>(this IOrderedEnumerable<TSource> source, dynamic keySelector, IComparer<TCompare>? comparer) => source.ThenBy(item => keySelector(item), MultiComparer.Wrap(comparer));
+    public static IOrderedEnumerable<TSource> ThenBy<TSource, TCompare>(this IOrderedEnumerable<TSource> source, dynamic keySelector, IComparer<TCompare>? comparer) => source.ThenBy<TSource, dynamic>(item => keySelector(item), MultiComparer.Wrap(comparer));
     #endregion
 
     /// <summary>
@@ -55,6 +55,6 @@ public static partial class JsLinqExtensions {
     /// The flag chooses strict or loose script-style equality when keys are compared.
     /// </summary>
     public static Dictionary<dynamic?, TSource> ToDictionary<TSource>(this IEnumerable<TSource> source, dynamic? keySelector, bool useStrictComparison) => source.ToDictionary(item => keySelector(item), new JsEqualityComparer<dynamic>(useStrictComparison));
-    public static Dictionary<dynamic?, TSource> ToDictionary<TSource, TCompare>(this IEnumerable<TSource> source, dynamic? keySelector, IEqualityComparer<TCompare>? comparer) => source.ToDictionary(item => keySelector(item), MultiEqualityComparer.Wrap(comparer));
+    public static Dictionary<dynamic?, TSource> ToDictionary<TSource, TCompare>(this IEnumerable<TSource> source, dynamic? keySelector, IEqualityComparer<TCompare>? comparer) => source.ToDictionary<TSource, dynamic>(item => keySelector(item), MultiEqualityComparer.Wrap(comparer));
     public static Dictionary<dynamic?, dynamic?> ToDictionary<TSource>(this IEnumerable<TSource> source, dynamic? keySelector, dynamic? elementSelector) => source.ToDictionary(item => keySelector(item), item => elementSelector(item));
 }

@@ -11,8 +11,7 @@ namespace Multi.Scripting.Types.JsLinqExtensions;
 /// predicates. Each selector is invoked through dynamic dispatch once per item, so a script
 /// exception surfaces from whichever LINQ operator is enumerating at that moment.
 /// </summary>
-[PublicAPI]
-public static class JsLinqExtensions
+public static partial class JsLinqExtensions
 {
     /// <summary>
     /// Keys and values are both typed as Object because the script function's return type is only

@@ -66,7 +66,7 @@ namespace Multi.Scripting.Types.JsLinqExtensions
             source.DistinctBy(item => keySelector(item), new JsEqualityComparer<dynamic>(useStrictComparison));
 
         public static IEnumerable<TSource> DistinctBy<TSource, TCompare>(this IEnumerable<TSource> source, dynamic keySelector, IEqualityComparer<TCompare> comparer) =>
-            source.DistinctBy(item => keySelector(item), MultiEqualityComparer.Wrap(comparer));
+            source.DistinctBy<TSource, dynamic>(item => keySelector(item), MultiEqualityComparer.Wrap(comparer));
 
         /// <summary>
         /// The first element of each equal group is kept, in source order.

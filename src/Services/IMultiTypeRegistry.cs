@@ -6,7 +6,7 @@ namespace Multi.Scripting.Services
     /// <summary>
     /// An object for registering access for further types.
     /// </summary>
-    public interface ITypeRegistry
+    public interface IMultiTypeRegistry
     {
         /// <summary>
         /// Registers a type to be accessible from the scripts.
@@ -14,14 +14,14 @@ namespace Multi.Scripting.Services
         /// <param name="type">The type to be registered.</param>
         /// <exception cref="ArgumentException">If the type is already registered.</exception>
         /// <returns>This instance.</returns>
-        ITypeRegistry AddType(Type type);
+        IMultiTypeRegistry AddType(Type type);
 
         /// <summary>
         /// Registers the generic linq type extensions to be accessible from the scripts.
         /// </summary>
         /// <exception cref="ArgumentException">If a type is already registered.</exception>
         /// <returns>This instance.</returns>
-        ITypeRegistry AddLinq();
+        IMultiTypeRegistry AddLinq();
 
         /// <summary>
         /// Registers a generic type to be accessible from the scripts.
@@ -29,7 +29,7 @@ namespace Multi.Scripting.Services
         /// <typeparam name="T">The type to be registered.</typeparam>
         /// <exception cref="ArgumentException">If the type is already registered.</exception>
         /// <returns>This instance.</returns>
-        ITypeRegistry AddType<T>();
+        IMultiTypeRegistry AddType<T>();
 
         /// <summary>
         /// Configures a <see cref="V8ScriptEngine" /> by setting the registered types as accessible from within it.
@@ -57,7 +57,7 @@ namespace Multi.Scripting.Services
         /// <param name="type">The type to be removed.</param>
         /// <exception cref="ArgumentException">If the type isn't registered.</exception>
         /// <returns>This instance.</returns>
-        ITypeRegistry RemoveType(Type type);
+        IMultiTypeRegistry RemoveType(Type type);
 
         /// <summary>
         /// Removes a generic type from the registry.
@@ -65,6 +65,6 @@ namespace Multi.Scripting.Services
         /// <typeparam name="T">The type to be removed.</typeparam>
         /// <exception cref="ArgumentException">If the type isn't registered.</exception>
         /// <returns>This instance.</returns>
-        ITypeRegistry RemoveType<T>();
+        IMultiTypeRegistry RemoveType<T>();
     }
 }

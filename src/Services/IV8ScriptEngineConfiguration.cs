@@ -5,7 +5,7 @@ namespace Multi.Scripting.Services
     /// <summary>
     /// A factory class for configuring and creating new script engines.
     /// </summary>
-    public interface IEngineConfiguration
+    public interface IV8ScriptEngineConfiguration
     {
         /// <summary>
         /// Creates a new script engine with a specified name and the configuration.

@@ -3,14 +3,14 @@ using Microsoft.ClearScript.V8;
 
 namespace Multi.Scripting.Dto
 {
-    public class V8ScriptEngineSetup
+    public class V8ScriptEngineSetupScript
     {
-        internal V8ScriptEngineSetup(string code)
+        public V8ScriptEngineSetupScript(string code)
         {
             Code = code;
         }
 
-        internal V8ScriptEngineSetup(DocumentInfo documentInfo, string code)
+        public V8ScriptEngineSetupScript(DocumentInfo documentInfo, string code)
         {
             DocumentInfo = documentInfo;
             Code = code;
