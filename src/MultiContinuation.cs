@@ -36,7 +36,7 @@ public class MultiContinuation : IDisposable
         this.exportAction = exportAction;
         // The first result is seeded here so index 0 always refers to the call that created this
         // continuation.
-        results = new ConcurrentBag<object> { firstResult };
+        results = new ConcurrentQueue<object>([firstResult]);
         // Taken from the owning engine at creation; later changes on that engine do not affect an
         // existing continuation.
         GarbageCollectionOptions = garbageCollectionOptions;
@@ -212,9 +212,8 @@ public class MultiContinuation : IDisposable
             // Runs in the same engine as earlier steps, so globals changed by previous calls are
             // still visible to this one.
             var result = Engine.Global.InvokeMethod(name, arguments);
-            // Results are appended; GetResult reads them by position through ElementAt, which
-            // gives the positional access relied on for index 0.
-            results.Add(result);
+            // Results are queued in call order, so GetResult(i) reads the result of the i-th call.
+            results.Enqueue(result);
 
             // Writes stored values back after every step; if this throws, the result has already
             // been added to the list.
@@ -250,5 +249,5 @@ public class MultiContinuation : IDisposable
         Task.Run(() => InvokeFunctionNext(name, arguments));
 
     private readonly Action exportAction;
-    private readonly ConcurrentBag<object> results;
+    private readonly ConcurrentQueue<object> results;
 }
