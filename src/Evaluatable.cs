@@ -65,14 +65,14 @@ public static class Evaluatable
     public static object EvaluateAsClearscript(this string code, IEnumerable<KeyValuePair<string, object>> paramArgPairs)
     {
         // A fresh engine is created per call and disposed on return, so nothing defined by the
-        // code survives between calls and host objects added here are released with it.
+        // code survives between calls and the globals set here are released with it.
         using var engine = new V8ScriptEngine();
 
         // Each pair becomes a global of the same name; a later pair with a name already added
         // replaces the earlier one, and an empty sequence leaves the script with only the built-in
         // globals.
         foreach (var (parameter, argument) in paramArgPairs)
-            engine.AddHostObject(parameter, argument);
+            engine.Global.SetProperty(parameter, argument);
 
         // The evaluated value is returned before the engine is disposed, so a script object
         // returned here may refer to an engine that no longer exists.
@@ -147,7 +147,7 @@ public static class Evaluatable
 
         // Registration order matters only for duplicate names, where the last pair wins.
         foreach (var (parameter, argument) in paramArgPairs)
-            engine.AddHostObject(parameter, argument);
+            engine.Global.SetProperty(parameter, argument);
 
         // A direct cast, not a conversion: if the script value is not already of type T, an
         // InvalidCastException is thrown, and a null result cast to a value type throws as well.

@@ -48,7 +48,7 @@ public static class DisposableExtensions
         {
             // Late-bound call so a script function can be passed; its return value comes back as
             // object.
-            var result = ((dynamic) jsDelegate).Invoke(disposable);
+            var result = ((dynamic) jsDelegate)(disposable);
             disposable.Dispose();
             return result;
         }
@@ -95,7 +95,7 @@ public static class DisposableExtensions
     {
         try
         {
-            var result = ((dynamic) jsDelegate).Invoke(disposable);
+            var result = ((dynamic) jsDelegate)(disposable);
             await disposable.DisposeAsync();
             return result;
         }

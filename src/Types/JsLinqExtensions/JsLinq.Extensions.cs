@@ -43,11 +43,11 @@ public static class JsLinqMaxByExtensions
 public static class JsLinqMaxExtensions
 {
     /// <summary>
-    /// Each script result must be a boxed double or null. Cast only unboxes, so any other numeric
-    /// type throws. Nulls are skipped, and an empty or all-null sequence gives null.
+    /// Each script result is converted to a nullable double, so any script number works. Nulls are
+    /// skipped, and an empty or all-null sequence gives null.
     /// </summary>
     public static double? Max<TSource>(this IEnumerable<TSource> source, dynamic selector)
-        => source.Select(item => selector(item)).Cast<double?>().Max();
+        => source.Select(item => (double?)selector(item)).Max();
 }
 
 public static class JsLinqMinByExtensions
@@ -63,9 +63,9 @@ public static class JsLinqMinByExtensions
 public static class JsLinqMinExtensions
 {
     /// <summary>
-    /// Each result must be a boxed double or null, as in Max. An empty or all-null sequence gives
+    /// Each result is converted to a nullable double, as in Max. An empty or all-null sequence gives
     /// null.
     /// </summary>
     public static double? Min<TSource>(this IEnumerable<TSource> source, dynamic selector)
-        => source.Select(item => selector(item)).Cast<double?>().Min();
+        => source.Select(item => (double?)selector(item)).Min();
 }

@@ -42,11 +42,10 @@ namespace Multi.Scripting.Types.JsLinqExtensions {
     public static TSource MaxBy<TSource, TCompare>(this IEnumerable<TSource> source, dynamic keySelector, IComparer<TCompare> comparer) => source.MaxBy<TSource, dynamic>(i => keySelector(i), comparer.Wrap());
 
     /// <summary>
-    /// Each selector result goes through Cast&lt;double?&gt;, which unboxes rather than converts,
-    /// so a script value that is not already a boxed double or null fails at enumeration. Nulls are
-    /// skipped, and an empty source gives null.
+    /// Each selector result is converted to double?, so any script number works and a non-numeric
+    /// value fails at enumeration. Nulls are skipped, and an empty source gives null.
     /// </summary>
-    public static double? Max<TSource>(this IEnumerable<TSource> source, dynamic selector) => source.Select(item => selector(item)).Cast<double?>().Max();
+    public static double? Max<TSource>(this IEnumerable<TSource> source, dynamic selector) => source.Select(item => (double?)selector(item)).Max();
     public static TSource Max<TSource, TCompare>(this IEnumerable<TSource> source, IComparer<TCompare> comparer) => Enumerable.Max<TSource>(source, comparer.Wrap<TCompare, TSource>());
   }
 }

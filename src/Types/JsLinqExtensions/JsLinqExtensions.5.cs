@@ -22,9 +22,9 @@ namespace Multi.Scripting.Types.JsLinqExtensions
 
         public static double? Min<TSource>(this IEnumerable<TSource> source, dynamic selector)
         {
-            // Each selector result is cast to double?, so a script function must return a number
-            // or null; a null result is skipped by Min, and an empty source gives null.
-            return source.Select(item => selector(item)).Cast<double?>().Min();
+            // Each selector result is converted to double?, so a script function must return a
+            // number or null; a null result is skipped by Min, and an empty source gives null.
+            return source.Select(item => (double?)selector(item)).Min();
         }
 
         public static TSource Min<TSource, TCompare>(this IEnumerable<TSource> source, IComparer<TCompare> comparer)

@@ -23,15 +23,15 @@ public static partial class JsLinqExtensions {
     /// The predicate receives both the item and its zero-based index, so scripts may use either
     /// argument.
     /// </summary>
-    public static IEnumerable<TSource> SkipWhile<TSource>(this IEnumerable<TSource> source, dynamic? predicate) => source.SkipWhile((item, index) => TruthyExtensions.IsTruthy(predicate(item, index)).IsTruthy());
+    public static IEnumerable<TSource> SkipWhile<TSource>(this IEnumerable<TSource> source, dynamic? predicate) => source.SkipWhile((item, index) => TruthyExtensions.IsTruthy(predicate(item, index)));
 
     /// <summary>
-    /// Each selector result is cast to a nullable double, so a result of any other boxed type fails
-    /// the cast instead of being converted. Null results are ignored by the sum.
+    /// Each selector result is converted to a nullable double, so any script number works and a
+    /// non-numeric result throws. Null results are ignored by the sum.
     /// </summary>
-    public static double? Sum<TSource>(this IEnumerable<TSource> source, dynamic? selector) => source.Select(item => selector(item)).Cast<double?>().Sum();
+    public static double? Sum<TSource>(this IEnumerable<TSource> source, dynamic? selector) => source.Select(item => (double?)selector(item)).Sum();
 
-    public static IEnumerable<TSource> TakeWhile<TSource>(this IEnumerable<TSource> source, dynamic? predicate) => source.TakeWhile((item, index) => TruthyExtensions.IsTruthy(predicate(item, index)).IsTruthy());
+    public static IEnumerable<TSource> TakeWhile<TSource>(this IEnumerable<TSource> source, dynamic? predicate) => source.TakeWhile((item, index) => TruthyExtensions.IsTruthy(predicate(item, index)));
     #endregion
 
     #region IOrderedEnumerable

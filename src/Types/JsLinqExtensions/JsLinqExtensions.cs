@@ -35,12 +35,12 @@ namespace Multi.Scripting.Types.JsLinqExtensions
             source.Any(item => (bool)TruthyExtensions.IsTruthy(predicate(item)));
 
         /// <summary>
-        /// Each selector result is cast to double?, so a callback returning a value of another type
+        /// Each selector result is converted to double?, so a callback returning a non-numeric value
         /// throws when enumerated; null results are skipped by Average, and an empty or all-null
         /// sequence gives null.
         /// </summary>
         public static double? Average<TSource>(this IEnumerable<TSource> source, dynamic selector) =>
-            source.Select(item => selector(item)).Cast<double?>().Average();
+            source.Select(item => (double?)selector(item)).Average();
 
         /// <summary>
         /// A value that is not a TSource returns false before any comparison, so loose comparison

@@ -16,6 +16,6 @@ public static class JsLinqSkipWhileExtensions
     {
         // Once the callback first returns a falsy value it is never called again, and every later
         // element is yielded.
-        return source.SkipWhile((item, index) => TruthyExtensions.IsTruthy(predicate(item, index)).IsTruthy());
+        return source.SkipWhile((item, index) => TruthyExtensions.IsTruthy(predicate(item, index)));
     }
 }

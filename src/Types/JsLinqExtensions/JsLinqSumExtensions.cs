@@ -15,8 +15,8 @@ public static class JsLinqSumExtensions
     /// <param name="selector">A transform function to apply to each element.</param>
     public static double? Sum<TSource>(this IEnumerable<TSource> source, dynamic selector)
     {
-        // Each selector result must unbox to a double or be null, else Cast throws; nulls are
-        // skipped, and an empty sequence sums to 0.
-        return source.Select(item => selector(item)).Cast<double?>().Sum();
+        // Each selector result is converted to a nullable double; nulls are skipped, and an empty
+        // sequence sums to 0.
+        return source.Select(item => (double?)selector(item)).Sum();
     }
 }

@@ -16,6 +16,6 @@ public static class JsLinqTakeWhileExtensions
     {
         // Stops at the first falsy result, so later elements are never tested even if they would
         // match.
-        return source.TakeWhile((item, index) => TruthyExtensions.IsTruthy(predicate(item, index)).IsTruthy());
+        return source.TakeWhile((item, index) => TruthyExtensions.IsTruthy(predicate(item, index)));
     }
 }
