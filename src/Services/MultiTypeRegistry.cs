@@ -72,8 +72,8 @@ namespace Multi.Scripting.Services {
         /// <see cref="Scripting.Types.Query"/>.
         /// </summary>
         /// <returns>An <see cref="IMultiTypeRegistry"/> instance for further method chaining.</returns>
-        public MultiTypeRegistry AddLinq() => AddType(typeof(System.Linq.Enumerable))
-            .AddType(typeof(Scripting.Types.JsLinqExtensions.JsLinqExtensions))
+        public MultiTypeRegistry AddLinq() => AddType(typeof(Scripting.Types.JsLinqExtensions.JsLinqExtensions))
+            .AddType(typeof(System.Linq.Enumerable))
             .AddType(typeof(Query));
 
         /// <summary>

@@ -16,8 +16,7 @@ namespace Multi.Scripting.Services
 
         /// <inheritdoc />
         public TypeRegistry AddLinq()
-            => AddType(typeof(Enumerable))
-                .AddType(typeof(JsLinqAggregateExtensions))
+            => AddType(typeof(JsLinqAggregateExtensions))
                 .AddType(typeof(JsLinqAllExtensions))
                 .AddType(typeof(JsLinqAnyExtensions))
                 .AddType(typeof(JsLinqAverageExtensions))
@@ -52,7 +51,8 @@ namespace Multi.Scripting.Services
                 .AddType(typeof(JsLinqToLookupExtensions))
                 .AddType(typeof(JsLinqUnionByExtensions))
                 .AddType(typeof(JsLinqWhereExtensions))
-                .AddType(typeof(JsLinqZipExtensions));
+                .AddType(typeof(JsLinqZipExtensions))
+                .AddType(typeof(Enumerable));
 
         /// <inheritdoc />
         public TypeRegistry AddType<T>()

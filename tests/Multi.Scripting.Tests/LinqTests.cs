@@ -43,4 +43,21 @@ public class LinqTests
 
         Assert.Equal("2,4|10,20,30,40|2|true|true|2|10|1|4|2.5|4,2,3,1|2|true|3,4|1,2", main.InvokeFunction("run"));
     }
+
+    [V8Fact]
+    public void AddLinq_PrefersTheScriptFunctionOverloadsToEnumerables()
+    {
+        IMultiTypeRegistry[] registries = [new MultiTypeRegistry().AddLinq(), new TypeRegistry().AddLinq()];
+
+        foreach (var registry in registries)
+        {
+            var main = createNamespace(registry, new Query(1, 2, 3, 4));
+            main.SetFunction("run", """
+                return [items.FirstOrDefault(x => x > 9), items.LastOrDefault(x => x > 9), items.SingleOrDefault(x => x > 9),
+                    items.Zip(items, (a, b) => a * b).Aggregate((a, b) => a + b), items.Count(), items.First()].join();
+                """);
+
+            Assert.Equal(",,,30,4,1", main.InvokeFunction("run"));
+        }
+    }
 }
