@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using JetBrains.Annotations;
+using Microsoft.ClearScript;
 using Microsoft.ClearScript.V8;
 
 namespace Multi.Scripting;
@@ -64,19 +65,27 @@ public static class Evaluatable
     /// </returns>
     public static object EvaluateAsClearscript(this string code, IEnumerable<KeyValuePair<string, object>> paramArgPairs)
     {
-        // A fresh engine is created per call and disposed on return, so nothing defined by the
-        // code survives between calls and the globals set here are released with it.
-        using var engine = new V8ScriptEngine();
+        // A fresh engine is created per call, so nothing defined by the code survives between
+        // calls. It is disposed on return unless the result is a script object, which keeps its
+        // engine usable until both are collected.
+        var engine = new V8ScriptEngine();
+        object? result = null;
 
-        // Each pair becomes a global of the same name; a later pair with a name already added
-        // replaces the earlier one, and an empty sequence leaves the script with only the built-in
-        // globals.
-        foreach (var (parameter, argument) in paramArgPairs)
-            engine.Global.SetProperty(parameter, argument);
+        try
+        {
+            // Each pair becomes a global of the same name; a later pair with a name already added
+            // replaces the earlier one, and an empty sequence leaves the script with only the
+            // built-in globals.
+            foreach (var (parameter, argument) in paramArgPairs)
+                engine.Global.SetProperty(parameter, argument);
 
-        // The evaluated value is returned before the engine is disposed, so a script object
-        // returned here may refer to an engine that no longer exists.
-        return engine.Evaluate(code);
+            return result = engine.Evaluate(code);
+        }
+        finally
+        {
+            if (result is not ScriptObject)
+                engine.Dispose();
+        }
     }
 
     /// <summary>
@@ -142,16 +151,25 @@ public static class Evaluatable
     public static T EvaluateAsClearscript<T>(this string code, IEnumerable<KeyValuePair<string, object>> paramArgPairs)
     {
         // Same per-call engine lifetime as the untyped overload: nothing from a previous
-        // evaluation is visible here.
-        using var engine = new V8ScriptEngine();
+        // evaluation is visible here, and a script object result keeps its engine.
+        var engine = new V8ScriptEngine();
+        object? result = null;
 
-        // Registration order matters only for duplicate names, where the last pair wins.
-        foreach (var (parameter, argument) in paramArgPairs)
-            engine.Global.SetProperty(parameter, argument);
+        try
+        {
+            // Registration order matters only for duplicate names, where the last pair wins.
+            foreach (var (parameter, argument) in paramArgPairs)
+                engine.Global.SetProperty(parameter, argument);
 
-        // A direct cast, not a conversion: if the script value is not already of type T, an
-        // InvalidCastException is thrown, and a null result cast to a value type throws as well.
-        return (T)engine.Evaluate(code);
+            // A direct cast, not a conversion: if the script value is not already of type T, an
+            // InvalidCastException is thrown, and a null result cast to a value type throws as well.
+            return (T)(result = engine.Evaluate(code));
+        }
+        finally
+        {
+            if (result is not ScriptObject)
+                engine.Dispose();
+        }
     }
 
     /// <summary>

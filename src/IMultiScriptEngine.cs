@@ -45,7 +45,7 @@ public interface IMultiScriptEngine
     bool TryGetNamespace(string name, [NotNullWhen(true)] out IMultiNamespace? multiNamespace);
 
     /// <summary>
-    /// Renames a namespace; throws ArgumentException when there is none of that name.
+    /// Renames a namespace; throws ArgumentException when there is none of that name, or the new name is taken.
     /// </summary>
     void RenameNamespace(string name, string newName);
 

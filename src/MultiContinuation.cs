@@ -64,6 +64,11 @@ public class MultiContinuation : IDisposable
     /// </summary>
     public void Dispose()
     {
+        // Chained calls return this same instance, so a later Dispose on another reference does
+        // nothing.
+        if (isDisposed)
+            return;
+
         // Garbage is collected before disposal because the engine cannot be used once disposed.
         switch (GarbageCollectionOptions)
         {
@@ -90,6 +95,7 @@ public class MultiContinuation : IDisposable
         // Disposing the engine ends the continuation; further calls to InvokeFunctionNext,
         // GetValue or Script will fail.
         Engine.Dispose();
+        isDisposed = true;
         // Suppressing finalization is harmless here because the type declares no finalizer.
         GC.SuppressFinalize(this);
     }
@@ -250,4 +256,5 @@ public class MultiContinuation : IDisposable
 
     private readonly Action exportAction;
     private readonly ConcurrentQueue<object> results;
+    private bool isDisposed;
 }

@@ -40,9 +40,9 @@ internal class MultiNamespace : IMultiNamespace
     {
         verifyEngineNotNull();
 
-        // Checked before any import is stored, so a list containing this namespace adds none of
-        // its entries.
-        if (namespaces.Contains(Name))
+        // Checked before any import is stored, so a list containing this namespace, or one that
+        // already imports it directly or further down, adds none of its entries.
+        if (namespaces.Contains(Name) || namespaces.Any(name => Engine.TryGetNamespace(name, out var multiNamespace) && importsThis(multiNamespace)))
             throw new ArgumentException("Can not import itself.", nameof(namespaces));
 
         // Each name is checked against the engine's namespaces one at a time, so an unknown name
@@ -132,19 +132,17 @@ internal class MultiNamespace : IMultiNamespace
     {
         // The continuation is used just for one call and disposed right away, which also runs the
         // configured garbage collection.
-        var continuation = ((IMultiNamespace)this).InvokeFunctionWithContinuation(name, arguments);
+        using var continuation = ((IMultiNamespace)this).InvokeFunctionWithContinuation(name, arguments);
         var result = continuation.GetResult(0);
-        // Not disposed if GetResult throws, for example when the typed cast fails.
-        continuation.Dispose();
 
         return result;
     }
 
     public TResult InvokeFunction<TResult>(string name, params object[] arguments)
     {
-        var continuation = ((IMultiNamespace)this).InvokeFunctionWithContinuation(name, arguments);
+        // Disposed on return, also when the cast to TResult fails.
+        using var continuation = ((IMultiNamespace)this).InvokeFunctionWithContinuation(name, arguments);
         var result = continuation.GetResult<TResult>(0);
-        continuation.Dispose();
 
         return result;
     }
@@ -160,10 +158,11 @@ internal class MultiNamespace : IMultiNamespace
     {
         verifyEngineNotNull();
 
+        V8ScriptEngine? engine = null;
         try
         {
             // The engine is named after the called function.
-            var engine = initialiseV8ScriptEngine(name);
+            engine = initialiseV8ScriptEngine(name);
             // Import returns the map of entries to their source namespaces, which the export
             // action needs to write values back to the right place.
             var entrySources = engine.Import(this);
@@ -181,6 +180,8 @@ internal class MultiNamespace : IMultiNamespace
         }
         catch (Exception exception)
         {
+            // No continuation owns the engine yet, so it is released here.
+            engine?.Dispose();
             throw new MultiRuntimeException($"{nameof(MultiNamespace)} \"{Name}\" ran into an exception during runtime: {exception}", exception);
         }
     }
@@ -213,6 +214,13 @@ internal class MultiNamespace : IMultiNamespace
             throw new InvalidOperationException($"Can not use this method! {nameof(Engine)} is null, meaning the {nameof(MultiNamespace)} \"{Name}\" has been removed from the engine.");
     }
 
+    /// <summary>
+    /// Whether the given namespace imports this one, directly or through its own imports; such an
+    /// import would make entry retrieval recurse without end.
+    /// </summary>
+    private bool importsThis(IMultiNamespace multiNamespace) =>
+        multiNamespace.GetImportedNamespaces().Any(importedNamespace => importedNamespace.Name == Name || importsThis(importedNamespace));
+
     private V8ScriptEngine initialiseV8ScriptEngine(string name)
     {
         verifyEngineNotNull();
@@ -220,8 +228,17 @@ internal class MultiNamespace : IMultiNamespace
         var engine = Engine.CreateV8ScriptEngine(name);
 
         var engineSetupScript = Engine.GetV8ScriptEngineSetup(Name);
-        // A namespace without a setup script returns null and the engine is used as created.
-        engineSetupScript?.Execute(engine);
+        try
+        {
+            // A namespace without a setup script returns null and the engine is used as created.
+            engineSetupScript?.Execute(engine);
+        }
+        catch
+        {
+            // A failing setup script leaves no engine for the caller to release.
+            engine.Dispose();
+            throw;
+        }
 
         return engine;
     }

@@ -348,7 +348,7 @@ public class MultiScriptEngine : IMultiScriptEngine
     public void RenameNamespace(string name, string newName)
     {
         if (!TryRenameNamespace(name, newName))
-            throw new ArgumentException($"{nameof(MultiScriptEngine)} \"{Name}\" does not contain a namespace named \"{name}\".");
+            throw new ArgumentException($"{nameof(MultiScriptEngine)} \"{Name}\" does not contain a namespace named \"{name}\", or already contains one named \"{newName}\".");
     }
 
     public bool TryRenameNamespace(string name, string newName)
@@ -360,20 +360,19 @@ public class MultiScriptEngine : IMultiScriptEngine
 
         var result = namespaces.TryGetValue(name, out var multiNamespace);
 
-        // An unknown name returns false without changing anything.
-        if (!result)
+        // An unknown name, or a new name that another namespace already has, returns false
+        // without changing anything.
+        if (!result || name != newName && namespaces.ContainsKey(newName))
             return false;
 
+        // Storage is renamed first, so a name that only storage knows makes the provider throw
+        // before memory changes.
+        dataProvider.RenameNamespace(Name, name, newName);
         // The instance is kept and renamed in place, so existing references held by callers remain
         // valid under the new name.
         multiNamespace!.Name = newName;
         namespaces.Remove(name);
-        // The indexer overwrites, so renaming onto an existing name replaces that namespace in
-        // memory.
         namespaces[newName] = multiNamespace;
-        // The in-memory change happens before the provider call; if the provider throws, memory
-        // and storage disagree.
-        dataProvider.RenameNamespace(Name, name, newName);
 
         return true;
     }

@@ -21,15 +21,15 @@ namespace Multi.Scripting.Services {
         internal static Entry[] Retrieve(IMultiNamespace multiNamespace) {
             // Imports are retrieved first by recursing through Retrieve, so each imported
             // namespace is itself already de-duplicated and checked for conflicts before its
-            // entries arrive here. A namespace that imports itself, directly or through a cycle,
-            // recurses without end.
+            // entries arrive here. Import refuses a cycle; one already in storage would recurse
+            // without end.
             var importedEntries = getImportedEntries(multiNamespace);
             var valueEntries = getValueEntries(multiNamespace);
             var functionEntries = getFunctionEntries(multiNamespace);
             var combinedEntries = concatEntries(importedEntries, valueEntries, functionEntries);
 
             // Throws only if a name still repeats after own entries have shadowed imports, e.g. a
-            // value and a function with the same name, or the same name from two imports.
+            // value and a function with the same name, or the same name from two imported sources.
             verifyNoDuplicateEntryNames(combinedEntries);
 
             return combinedEntries.ToArray();
@@ -38,10 +38,12 @@ namespace Multi.Scripting.Services {
         private static List<Entry> getImportedEntries(IMultiNamespace multiNamespace) {
             var allImportedEntries = new List<Entry>();
             var multiNamespaceImports = multiNamespace.GetImportedNamespaces();
-            // Entries from two different imports are kept side by side even when they share a
-            // name; such a clash is only caught later by verifyNoDuplicateEntryNames.
+            // An entry that two imports bring from the same source namespace is kept once.
+            // Entries from different sources are kept side by side even when they share a name;
+            // such a clash is only caught later by verifyNoDuplicateEntryNames.
             foreach (var importedEntries in multiNamespaceImports.Select(Retrieve)) {
-                allImportedEntries.AddRange(importedEntries);
+                allImportedEntries.AddRange(importedEntries.Where(importedEntry => !allImportedEntries.Any(entry =>
+                    entry.SourceNamespace == importedEntry.SourceNamespace && entry.Name == importedEntry.Name)));
             }
 
             return allImportedEntries;

@@ -47,12 +47,16 @@ namespace Multi.Scripting.Services {
             if (!engines.ContainsKey(engineName)) {
                 engines.Add(engineName, new Dictionary<string, Namespace>());
             }
-            // A missing source name throws KeyNotFoundException before anything changes. If the
-            // new name is already taken, the source has been removed by then and Add throws, so
-            // the namespace is lost. The stored Namespace keeps the name it was created with.
+            // A missing source name throws KeyNotFoundException before anything changes. A taken
+            // new name makes Add throw before the source is removed, so nothing is lost; renaming
+            // to the same name changes nothing. The stored Namespace keeps the name it was created
+            // with.
             var namespaceToRename = engines[engineName][namespaceName];
-            engines[engineName].Remove(namespaceName);
+            if (newNamespacename == namespaceName) {
+                return;
+            }
             engines[engineName].Add(newNamespacename, namespaceToRename);
+            engines[engineName].Remove(namespaceName);
         }
 
         /// <inheritdoc cref="IMultiDataProvider.DeleteNamespace"/>

@@ -44,7 +44,8 @@ public class EngineTests
     [Fact]
     public void Namespaces_DuplicateOrUnknownNamesFail()
     {
-        engine.CreateNamespace("main");
+        var main = engine.CreateNamespace("main");
+        engine.CreateNamespace("other").SetValue("x", 1);
 
         Assert.Throws<ArgumentException>(() => engine.CreateNamespace("main"));
         Assert.False(((IMultiScriptEngine)engine).TryCreateNamespace("main", out var duplicate));
@@ -52,6 +53,17 @@ public class EngineTests
         Assert.Throws<ArgumentException>(() => engine.DeleteNamespace("missing"));
         Assert.Throws<ArgumentException>(() => engine.RenameNamespace("missing", "other"));
         Assert.Throws<KeyNotFoundException>(() => engine.GetNamespace("missing"));
+
+        // Renaming onto a taken name, known to the engine or only to storage, changes nothing.
+        Assert.False(engine.TryRenameNamespace("main", "other"));
+        Assert.Throws<ArgumentException>(() => engine.RenameNamespace("main", "other"));
+        Assert.Throws<ArgumentException>(() => provider.RenameNamespace("engine", "main", "other"));
+        new MultiScriptEngine("engine", provider).CreateNamespace("stored");
+        Assert.Throws<ArgumentException>(() => engine.RenameNamespace("main", "stored"));
+        Assert.Same(main, engine.GetNamespace("main"));
+        Assert.Equal("main", main.Name);
+        Assert.Equal(1, engine.GetNamespace("other").GetValue("x"));
+        Assert.Equal(["main", "other", "stored"], provider.GetNamespaces("engine").Order());
     }
 
     [Fact]
@@ -166,12 +178,18 @@ public class EngineTests
     public void Import_RefusesItselfAndUnknownNamespaces()
     {
         var main = engine.CreateNamespace("main");
-        engine.CreateNamespace("library");
+        var library = engine.CreateNamespace("library");
+        var basics = engine.CreateNamespace("basics");
 
         Assert.Throws<ArgumentException>(() => main.Import("main"));
         Assert.Throws<ArgumentException>(() => main.Import("missing"));
         main.Import("library");
+        library.Import("basics");
 
+        // An import that closes a cycle, directly or further down, is refused too.
+        Assert.Throws<ArgumentException>(() => library.Import("main"));
+        Assert.Throws<ArgumentException>(() => basics.Import("main"));
         Assert.Equal(["library"], main.GetImportedNamespaces().Select(multiNamespace => multiNamespace.Name));
+        Assert.Empty(basics.GetImportedNamespaces());
     }
 }

@@ -92,6 +92,23 @@ public class InvocationTests
     }
 
     [V8Fact]
+    public void FailedInvocations_DisposeTheirEngine()
+    {
+        V8ScriptEngine? created = null;
+        engine.Configure(new V8ScriptEngineConfiguration(scriptEngine => created = scriptEngine));
+        var main = engine.CreateNamespace("main");
+        main.SetFunction("text", "return 'text';");
+
+        Assert.Throws<MultiRuntimeException>(() => main.InvokeFunction("missing"));
+        Assert.Throws<ObjectDisposedException>(() => created!.Evaluate("1"));
+        Assert.Throws<InvalidCastException>(() => main.InvokeFunction<int>("text"));
+        Assert.Throws<ObjectDisposedException>(() => created!.Evaluate("1"));
+        main.SetEngineSetup(new V8ScriptEngineSetupScript("throw new Error('setup');"));
+        Assert.Throws<MultiRuntimeException>(() => main.InvokeFunction("text"));
+        Assert.Throws<ObjectDisposedException>(() => created!.Evaluate("1"));
+    }
+
+    [V8Fact]
     public void Imports_ShareEntriesShadowAndWriteBackToTheirSource()
     {
         var math = engine.CreateNamespace("math");
@@ -107,6 +124,12 @@ public class InvocationTests
         Assert.Equal("9:own", main.InvokeFunction("run"));
         Assert.Equal(1, math.GetValue("calls"));
         Assert.False(main.ContainsValue("calls"));
+
+        // math reached through two imports is one source, not a conflict.
+        engine.CreateNamespace("geometry").Import("math");
+        main.Import("geometry");
+        Assert.Equal("9:own", main.InvokeFunction("run"));
+        Assert.Equal(2, math.GetValue("calls"));
 
         var other = engine.CreateNamespace("other");
         other.SetValue("pi", 4);

@@ -25,6 +25,8 @@ public class ScriptHelperTests
         Assert.Equal(6, await "x * y".EvaluateAsClearscriptAsync<int>(pair("x", 2), pair("y", 3)));
         Assert.Equal("xx", await "x.repeat(2)".EvaluateAsClearscriptAsync<string>("x", "x"));
         Assert.Throws<InvalidCastException>(() => "'text'".EvaluateAsClearscript<int>());
+        Assert.Equal(3, ((dynamic)"[1, 2, 3]".EvaluateAsClearscript()).length);
+        Assert.Equal(1, "({ a: 1 })".EvaluateAsClearscript<ScriptObject>().GetProperty("a"));
     }
 
     [V8Fact]
@@ -33,6 +35,7 @@ public class ScriptHelperTests
         Assert.False(new JsEqualityComparer<object>(true).Equals(1, "1"));
         Assert.True(new JsEqualityComparer<object>(false).Equals(1, "1"));
         Assert.True(new JsEqualityComparer<object>(true).Equals("a", "a"));
+        Assert.Single(new HashSet<object>([1, "1"], new JsEqualityComparer<object>(false)));
     }
 
     [Fact]

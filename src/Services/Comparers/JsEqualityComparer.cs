@@ -33,6 +33,7 @@ namespace Multi.Scripting.Services.Comparers {
         }
 
         /// <inheritdoc cref="IEqualityComparer{T}.GetHashCode"/>
-        public int GetHashCode([DisallowNull] T obj) => obj.GetHashCode();
+        // Non-strict comparison coerces across types (1 == "1"), so there every value shares one hash code.
+        public int GetHashCode([DisallowNull] T obj) => IsStrict ? obj.GetHashCode() : 0;
     }
 }
