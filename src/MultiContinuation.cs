@@ -194,7 +194,7 @@ public class MultiContinuation : IDisposable
     public TResult GetValue<TResult>(string name, params object[] args) => (TResult)GetValue(name, args);
 
     /// <summary>
-    /// Invokes the givenfunction and retains a new continuation.
+    /// Invokes the given function and retains a new continuation.
     ///
     /// Arguments may be given as direct objects or serialised to a Json string with the "JSON.stringify()" method,
     /// eg. MultiContinuation.InvokeFunctionNext("myFunction", "JSON.stringify({foo: \"bar\"})").
@@ -236,7 +236,7 @@ public class MultiContinuation : IDisposable
     }
 
     /// <summary>
-    /// Invokes the givenfunction and retains a new continuation asynchronously.
+    /// Invokes the given function and retains a new continuation asynchronously.
     ///
     /// Arguments may be given as direct objects or serialised to a Json string with the "JSON.stringify()" method,
     /// eg. MultiContinuation.InvokeFunctionNext("myFunction", "JSON.stringify({foo: \"bar\"})").

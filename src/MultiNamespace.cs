@@ -47,8 +47,8 @@ internal class MultiNamespace : IMultiNamespace
 
         // Each name is checked against the engine's namespaces one at a time, so an unknown name
         // part-way through leaves the earlier imports already stored.
-        foreach (var getNamespaceName in namespaces)
-            Engine.AddImportedNamespace(Name, getNamespaceName);
+        foreach (var namespaceName in namespaces)
+            Engine.AddImportedNamespace(Name, namespaceName);
     }
 
     public IReadOnlyCollection<IMultiNamespace> GetImportedNamespaces()

@@ -12,7 +12,7 @@ namespace Multi.Scripting.Services
         /// </summary>
         private readonly Action<V8ScriptEngine>? configurationAction;
         /// <summary>
-        /// Each optional field left null selects a shorter engine constructor in instanciateEngine;
+        /// Each optional field left null selects a shorter engine constructor in instantiateEngine;
         /// nothing here checks the values themselves.
         /// </summary>
         private readonly V8RuntimeConstraints? runtimeConstraints;
@@ -44,7 +44,7 @@ namespace Multi.Scripting.Services
         }
 
         /// <summary>
-        /// The debug port stored here is never used, because instanciateEngine only passes a port
+        /// The debug port stored here is never used, because instantiateEngine only passes a port
         /// when flags are also set.
         /// </summary>
         public EngineConfiguration(V8RuntimeConstraints runtimeConstraints, int debugPort)
@@ -118,7 +118,7 @@ namespace Multi.Scripting.Services
         /// <inheritdoc />
         public V8ScriptEngine CreateEngine(string name)
         {
-            V8ScriptEngine engine = instanciateEngine(name);
+            V8ScriptEngine engine = instantiateEngine(name);
             // Runs once per created engine, so any state it adds is repeated in every engine from
             // this configuration.
             configurationAction?.Invoke(engine);
@@ -129,7 +129,7 @@ namespace Multi.Scripting.Services
         /// Picks the engine constructor from which options are set, checked in the order limits,
         /// flags, port; each missing option cuts off all later ones.
         /// </summary>
-        private V8ScriptEngine instanciateEngine(string name)
+        private V8ScriptEngine instantiateEngine(string name)
         {
             if (runtimeConstraints != null)
             {

@@ -13,7 +13,7 @@ namespace Multi.Scripting.Services {
         void AddNamespace(string engineName, string namespaceName);
 
         /// <summary>Stores a namespace under a new name.</summary>
-        void RenameNamespace(string engineName, string namespaceName, string newNamespacename);
+        void RenameNamespace(string engineName, string namespaceName, string newNamespaceName);
 
         /// <summary>Deletes a namespace with everything stored in it.</summary>
         void DeleteNamespace(string engineName, string namespaceName);

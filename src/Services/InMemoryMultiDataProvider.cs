@@ -42,7 +42,7 @@ namespace Multi.Scripting.Services {
         public void RenameNamespace(
             string engineName,
             string namespaceName,
-            string newNamespacename
+            string newNamespaceName
         ) {
             if (!engines.ContainsKey(engineName)) {
                 engines.Add(engineName, new Dictionary<string, Namespace>());
@@ -52,10 +52,10 @@ namespace Multi.Scripting.Services {
             // to the same name changes nothing. The stored Namespace keeps the name it was created
             // with.
             var namespaceToRename = engines[engineName][namespaceName];
-            if (newNamespacename == namespaceName) {
+            if (newNamespaceName == namespaceName) {
                 return;
             }
-            engines[engineName].Add(newNamespacename, namespaceToRename);
+            engines[engineName].Add(newNamespaceName, namespaceToRename);
             engines[engineName].Remove(namespaceName);
         }
 

@@ -28,10 +28,10 @@ namespace Multi.Scripting.Services.Comparers {
         /// <returns>A subtype of <see cref="MultiComparer{TInner,TOuter}"/> or the instance if already wrapped.</returns>
         [return: NotNullIfNotNull("comparer")]
         public static IComparer<TOuter>? Wrap<TInner, TOuter>(this IComparer<TInner>? comparer) =>
-            comparer is IComparer<TOuter> mecComparer
-                ? mecComparer
-                : comparer is MultiComparer<TInner, TOuter> mec
-                    ? mec
+            comparer is IComparer<TOuter> outerComparer
+                ? outerComparer
+                : comparer is MultiComparer<TInner, TOuter> multiComparer
+                    ? multiComparer
                     : comparer is null
                         ? null
                         : new MultiComparer<TInner, TOuter>(comparer);

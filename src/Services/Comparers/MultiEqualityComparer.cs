@@ -31,8 +31,8 @@ namespace Multi.Scripting.Services.Comparers {
         public static MultiEqualityComparer<TInner, TOuter>? Wrap<TInner, TOuter>(
             this IEqualityComparer<TInner>? comparer
         ) =>
-            comparer is MultiEqualityComparer<TInner, TOuter> mecComparer
-                ? mecComparer
+            comparer is MultiEqualityComparer<TInner, TOuter> multiEqualityComparer
+                ? multiEqualityComparer
                 : comparer is null
                     ? null
                     : new MultiEqualityComparer<TInner, TOuter>(comparer);

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using ExtensionMethods = Multi.Scripting.Services.TruthyExtensions;
+using Multi.Scripting.Services;
 
 namespace Multi.Scripting.Types.JsLinqExtensions
 {
@@ -10,7 +10,7 @@ namespace Multi.Scripting.Types.JsLinqExtensions
         {
             // Script results are reduced by IsTruthy rather than cast to bool; an empty source
             // yields true without calling predicate.
-            return source.All((TSource item) => ExtensionMethods.IsTruthy(predicate(item)));
+            return source.All((TSource item) => TruthyExtensions.IsTruthy(predicate(item)));
         }
     }
 }

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using ExtensionMethods = Multi.Scripting.Services.TruthyExtensions;
+using Multi.Scripting.Services;
 
 namespace Multi.Scripting.Types.JsLinqExtensions
 {
@@ -10,7 +10,7 @@ namespace Multi.Scripting.Types.JsLinqExtensions
         {
             // Stops at the first truthy result; an empty source yields false without calling
             // predicate.
-            return source.Any((TSource item) => ExtensionMethods.IsTruthy(predicate(item)));
+            return source.Any((TSource item) => TruthyExtensions.IsTruthy(predicate(item)));
         }
     }
 }

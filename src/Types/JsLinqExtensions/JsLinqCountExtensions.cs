@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ExtensionMethods = Multi.Scripting.Services.TruthyExtensions;
+using Multi.Scripting.Services;
 
 namespace Multi.Scripting.Types.JsLinqExtensions
 {
@@ -11,7 +11,7 @@ namespace Multi.Scripting.Types.JsLinqExtensions
         {
             // Every item is visited, so predicate runs once per element regardless of earlier
             // results.
-            return source.Count((TSource item) => ExtensionMethods.IsTruthy(predicate(item)));
+            return source.Count((TSource item) => TruthyExtensions.IsTruthy(predicate(item)));
         }
     }
 }

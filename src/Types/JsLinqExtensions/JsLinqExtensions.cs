@@ -71,8 +71,8 @@ namespace Multi.Scripting.Types.JsLinqExtensions
         /// <summary>
         /// The first element of each equal group is kept, in source order.
         /// </summary>
-        public static IEnumerable<TSource> Distinct<TSource>(this IEnumerable<TSource> source, bool useStaticComparison) =>
-            Enumerable.Distinct(source, new JsEqualityComparer<TSource>(useStaticComparison));
+        public static IEnumerable<TSource> Distinct<TSource>(this IEnumerable<TSource> source, bool useStrictComparison) =>
+            Enumerable.Distinct(source, new JsEqualityComparer<TSource>(useStrictComparison));
 
         public static IEnumerable<TSource> Distinct<TSource, TCompare>(this IEnumerable<TSource> source, IEqualityComparer<TCompare> comparer) =>
             Enumerable.Distinct(source, MultiEqualityComparer.Wrap<TCompare, TSource>(comparer));
