@@ -68,7 +68,7 @@ internal class MultiNamespace : IMultiNamespace
     }
 
     [JetBrains.Annotations.NotNull]
-    public TResult GetValue<TResult>(string name) => (TResult)((IMultiNamespace)this).GetValue(name);
+    public TResult GetValue<TResult>(string name) => (TResult)GetValue(name);
 
     [JetBrains.Annotations.NotNull]
     public IReadOnlyDictionary<string, object> GetValues() => GetValueObjects().ToDictionary(value => value.Key, value => value.Value.Content!);
@@ -132,26 +132,22 @@ internal class MultiNamespace : IMultiNamespace
     {
         // The continuation is used just for one call and disposed right away, which also runs the
         // configured garbage collection.
-        using var continuation = ((IMultiNamespace)this).InvokeFunctionWithContinuation(name, arguments);
-        var result = continuation.GetResult(0);
-
-        return result;
+        using var continuation = InvokeFunctionWithContinuation(name, arguments);
+        return continuation.GetResult(0);
     }
 
     public TResult InvokeFunction<TResult>(string name, params object[] arguments)
     {
         // Disposed on return, also when the cast to TResult fails.
-        using var continuation = ((IMultiNamespace)this).InvokeFunctionWithContinuation(name, arguments);
-        var result = continuation.GetResult<TResult>(0);
-
-        return result;
+        using var continuation = InvokeFunctionWithContinuation(name, arguments);
+        return continuation.GetResult<TResult>(0);
     }
 
     public Task<object?> InvokeFunctionAsync(string name, params object[] arguments) =>
-        Task.Run(() => ((IMultiNamespace)this).InvokeFunction(name, arguments));
+        Task.Run(() => InvokeFunction(name, arguments));
 
     public Task<TResult> InvokeFunctionAsync<TResult>(string name, params object[] arguments) =>
-        Task.Run(() => ((IMultiNamespace)this).InvokeFunction<TResult>(name, arguments));
+        Task.Run(() => InvokeFunction<TResult>(name, arguments));
 
     [JetBrains.Annotations.NotNull]
     public MultiContinuation InvokeFunctionWithContinuation(string name, params object[] arguments)
@@ -187,7 +183,7 @@ internal class MultiNamespace : IMultiNamespace
     }
 
     public Task<MultiContinuation> InvokeFunctionWithContinuationAsync(string name, params object[] arguments) =>
-        Task.Run(() => ((IMultiNamespace)this).InvokeFunctionWithContinuation(name, arguments));
+        Task.Run(() => InvokeFunctionWithContinuation(name, arguments));
 
     public void AccessScript(Action<dynamic?> action)
     {

@@ -287,13 +287,10 @@ public class MultiScriptEngine : IMultiScriptEngine
     {
         // Keeps checking and storing in one place so the throwing and Try variants behave the
         // same.
-        var result = TryCreateNamespace(name, out var createdMultiNamespace);
-
-        if (!result)
+        if (!TryCreateNamespace(name, out var createdMultiNamespace))
             throw new ArgumentException($"{nameof(MultiScriptEngine)} \"{Name}\" already contains a namespace named \"{name}\".");
 
-        // Safe to dereference because a true result guarantees the out value is set.
-        return createdMultiNamespace!;
+        return createdMultiNamespace;
     }
 
     /// <summary>
@@ -302,11 +299,9 @@ public class MultiScriptEngine : IMultiScriptEngine
     /// </summary>
     bool IMultiScriptEngine.TryCreateNamespace(string name, [NotNullWhen(true)] out IMultiNamespace? multiNamespace)
     {
-        var result = TryCreateNamespace(name, out var createdMultiNamespace);
-
-        if (result)
+        if (TryCreateNamespace(name, out var createdMultiNamespace))
         {
-            multiNamespace = createdMultiNamespace!;
+            multiNamespace = createdMultiNamespace;
             return true;
         }
 
@@ -333,11 +328,9 @@ public class MultiScriptEngine : IMultiScriptEngine
 
     public bool TryGetNamespace(string name, [NotNullWhen(true)] out IMultiNamespace? multiNamespace)
     {
-        var result = namespaces.TryGetValue(name, out var foundMultiNamespace);
-
-        if (result)
+        if (namespaces.TryGetValue(name, out var foundMultiNamespace))
         {
-            multiNamespace = foundMultiNamespace!;
+            multiNamespace = foundMultiNamespace;
             return true;
         }
 
@@ -358,11 +351,9 @@ public class MultiScriptEngine : IMultiScriptEngine
         if (dataProvider is null)
             throw new InvalidOperationException(constructExceptionMessage());
 
-        var result = namespaces.TryGetValue(name, out var multiNamespace);
-
         // An unknown name, or a new name that another namespace already has, returns false
         // without changing anything.
-        if (!result || name != newName && namespaces.ContainsKey(newName))
+        if (!namespaces.TryGetValue(name, out var multiNamespace) || name != newName && namespaces.ContainsKey(newName))
             return false;
 
         // Storage is renamed first, so a name that only storage knows makes the provider throw
@@ -370,7 +361,7 @@ public class MultiScriptEngine : IMultiScriptEngine
         dataProvider.RenameNamespace(Name, name, newName);
         // The instance is kept and renamed in place, so existing references held by callers remain
         // valid under the new name.
-        multiNamespace!.Name = newName;
+        multiNamespace.Name = newName;
         namespaces.Remove(name);
         namespaces[newName] = multiNamespace;
 
@@ -408,14 +399,12 @@ public class MultiScriptEngine : IMultiScriptEngine
         if (dataProvider is null)
             throw new InvalidOperationException(constructExceptionMessage());
 
-        var result = namespaces.TryGetValue(name, out var foundMultiNamespace);
-
-        if (!result)
+        if (!namespaces.TryGetValue(name, out var foundMultiNamespace))
             return false;
 
         // Cleared before removal so any outstanding reference to the namespace fails fast on its
         // next use instead of writing to storage.
-        foundMultiNamespace!.Engine = null;
+        foundMultiNamespace.Engine = null;
 
         namespaces.Remove(name);
         dataProvider.DeleteNamespace(Name, name);

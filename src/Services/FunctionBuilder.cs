@@ -32,8 +32,7 @@ namespace Multi.Scripting.Services {
             functionCode.AppendLine(code);
             functionCode.Append('}');
 
-            var functionDefinition = functionCode.ToString();
-            return functionDefinition;
+            return functionCode.ToString();
         }
     }
 }

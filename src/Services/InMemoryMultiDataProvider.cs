@@ -79,8 +79,7 @@ namespace Multi.Scripting.Services {
                 engines.Add(engineName, new Dictionary<string, Namespace>());
             }
 
-            var allValues = engines[engineName][namespaceName].GetAllValues();
-            return allValues;
+            return engines[engineName][namespaceName].GetAllValues();
         }
 
         /// <inheritdoc cref="IMultiDataProvider.GetValues"/>
@@ -93,8 +92,7 @@ namespace Multi.Scripting.Services {
                 engines.Add(engineName, new Dictionary<string, Namespace>());
             }
 
-            var values = engines[engineName][namespaceName].GetValues(valueNames);
-            return values;
+            return engines[engineName][namespaceName].GetValues(valueNames);
         }
 
         /// <inheritdoc cref="IMultiDataProvider.SetValues"/>
@@ -107,8 +105,7 @@ namespace Multi.Scripting.Services {
                 engines.Add(engineName, new Dictionary<string, Namespace>());
             }
 
-            var targetNamespace = engines[engineName][namespaceName];
-            targetNamespace.SetValues(values);
+            engines[engineName][namespaceName].SetValues(values);
         }
 
         /// <inheritdoc cref="IMultiDataProvider.DeleteValues"/>
@@ -121,8 +118,7 @@ namespace Multi.Scripting.Services {
                 engines.Add(engineName, new Dictionary<string, Namespace>());
             }
 
-            var targetNamespace = engines[engineName][namespaceName];
-            targetNamespace.DeleteValues(valueNames);
+            engines[engineName][namespaceName].DeleteValues(valueNames);
         }
 
         /// <inheritdoc cref="IMultiDataProvider.GetAllFunctions"/>
@@ -134,8 +130,7 @@ namespace Multi.Scripting.Services {
                 engines.Add(engineName, new Dictionary<string, Namespace>());
             }
 
-            var allFunctions = engines[engineName][namespaceName].GetAllFunctions();
-            return allFunctions;
+            return engines[engineName][namespaceName].GetAllFunctions();
         }
 
         /// <inheritdoc cref="IMultiDataProvider.SetFunctions"/>
@@ -148,8 +143,7 @@ namespace Multi.Scripting.Services {
                 engines.Add(engineName, new Dictionary<string, Namespace>());
             }
 
-            var targetNamespace = engines[engineName][namespaceName];
-            targetNamespace.SetFunctions(functions);
+            engines[engineName][namespaceName].SetFunctions(functions);
         }
 
         /// <inheritdoc cref="IMultiDataProvider.DeleteFunctions"/>
@@ -162,8 +156,7 @@ namespace Multi.Scripting.Services {
                 return;
             }
 
-            var targetNamespace = namespaces[namespaceName];
-            targetNamespace.DeleteFunctions(functionNames);
+            namespaces[namespaceName].DeleteFunctions(functionNames);
         }
 
         /// <inheritdoc cref="IMultiDataProvider.GetV8ScriptEngineSetup"/>
@@ -175,9 +168,8 @@ namespace Multi.Scripting.Services {
                 engines.Add(engineName, new Dictionary<string, Namespace>());
             }
 
-            var setup = engines[engineName][namespaceName]
+            return engines[engineName][namespaceName]
                 .GetV8ScriptEngineSetup();
-            return setup;
         }
 
         /// <inheritdoc cref="IMultiDataProvider.SetV8ScriptEngineSetup"/>
@@ -199,8 +191,7 @@ namespace Multi.Scripting.Services {
             if (!engines.TryGetValue(engineName, out var namespaces)) {
                 return;
             }
-            var targetNamespace = namespaces[namespaceName];
-            targetNamespace.DeleteV8ScriptEngineSetup();
+            namespaces[namespaceName].DeleteV8ScriptEngineSetup();
         }
 
         /// <inheritdoc cref="IMultiDataProvider.AddImportedNamespace"/>
@@ -228,9 +219,8 @@ namespace Multi.Scripting.Services {
                 engines.Add(engineName, new Dictionary<string, Namespace>());
             }
 
-            var allImportedNamespaces = engines[engineName][namespaceName]
+            return engines[engineName][namespaceName]
                 .GetAllImportedNamespaces();
-            return allImportedNamespaces;
         }
     }
 }

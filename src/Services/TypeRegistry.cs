@@ -100,9 +100,7 @@ namespace Multi.Scripting.Services
         /// <inheritdoc />
         public bool ContainsType<T>()
         {
-            var type = typeof(T);
-
-            return registeredTypes.Contains(type);
+            return registeredTypes.Contains(typeof(T));
         }
 
         /// <inheritdoc />

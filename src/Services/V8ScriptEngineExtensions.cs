@@ -49,21 +49,21 @@ namespace Multi.Scripting.Services {
                     // be bound with a JavaScript const declaration. Because the declaration is
                     // script-level, running Import twice on the same engine fails when the
                     // constant is redeclared.
-                    v8ScriptEngine.Global.SetProperty("__temp__", intrinsicValue.Content);
+                    v8ScriptEngine.Global.SetProperty(NamingValidator.TEMP, intrinsicValue.Content);
                     // Use the temp variable's value in declaring the named constant
-                    v8ScriptEngine.Execute($"const {entry.Name} = __temp__");
+                    v8ScriptEngine.Execute($"const {entry.Name} = {NamingValidator.TEMP}");
                     continue;
                 }
 
                 // Only non-constant values are recorded with their source namespace, so that
                 // ExportValues can write them back. Constants are never exported.
-                valueSourceMap.Add(entry.Name, entry.SourceNamespace!);
+                valueSourceMap.Add(entry.Name, entry.SourceNamespace);
                 v8ScriptEngine.Global.SetProperty(entry.Name, intrinsicValue.Content);
             }
 
             // Runs even when no constant was imported; deleting a property that does not exist is
             // harmless.
-            v8ScriptEngine.Global.DeleteProperty("__temp__");
+            v8ScriptEngine.Global.DeleteProperty(NamingValidator.TEMP);
 
             return valueSourceMap;
         }

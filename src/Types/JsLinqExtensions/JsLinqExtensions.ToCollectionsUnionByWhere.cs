@@ -88,5 +88,5 @@ public static partial class JsLinqExtensions
     /// script truthiness, so any value, not only a Boolean, may be returned.
     /// </summary>
     public static IEnumerable<TSource> Where<TSource>(this IEnumerable<TSource> source, Object predicate) =>
-        source.Where((item, index) => (Boolean)TruthyExtensions.IsTruthy(((dynamic)predicate)(item, index)));
+        source.Where((item, index) => TruthyExtensions.IsTruthy(((dynamic)predicate)(item, index)));
 }

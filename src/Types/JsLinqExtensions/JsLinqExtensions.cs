@@ -29,10 +29,10 @@ namespace Multi.Scripting.Types.JsLinqExtensions
         /// predicate.
         /// </summary>
         public static bool All<TSource>(this IEnumerable<TSource> source, dynamic predicate) =>
-            source.All(item => (bool)TruthyExtensions.IsTruthy(predicate(item)));
+            source.All(item => TruthyExtensions.IsTruthy(predicate(item)));
 
         public static bool Any<TSource>(this IEnumerable<TSource> source, dynamic predicate) =>
-            source.Any(item => (bool)TruthyExtensions.IsTruthy(predicate(item)));
+            source.Any(item => TruthyExtensions.IsTruthy(predicate(item)));
 
         /// <summary>
         /// Each selector result is converted to double?, so a callback returning a non-numeric value
@@ -53,7 +53,7 @@ namespace Multi.Scripting.Types.JsLinqExtensions
             value is TSource item && Enumerable.Contains(source, item, MultiEqualityComparer.Wrap<TCompare, TSource>(comparer));
 
         public static int Count<TSource>(this IEnumerable<TSource> source, dynamic predicate) =>
-            source.Count(item => (bool)TruthyExtensions.IsTruthy(predicate(item)));
+            source.Count(item => TruthyExtensions.IsTruthy(predicate(item)));
 
         public static IEnumerable<TSource> DistinctBy<TSource>(this IEnumerable<TSource> source, dynamic keySelector) =>
             source.DistinctBy(item => keySelector(item));
